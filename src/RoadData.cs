@@ -182,3 +182,11 @@ public struct RoadObjectStruct
         this._angle = angle;
     }
 }
+
+public enum RoadObjectType
+{
+    Two_Obs,
+    Three_Obs,
+    Four_Obs,
+    Speed_Up
+}

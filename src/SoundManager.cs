@@ -47,7 +47,7 @@ public class SoundManager : MonoSingleton<SoundManager>
             Play(BGM, 1, 0.5f,true);          
     }
 
-    public void Play(string name, int type, float volume = 1f, bool loop = false)
+    public void Play(string name, int type = 0, float volume = 1f, bool loop = false)
     {
 
         // Type 0 is an effect gated by isOpenSound, and type 1 is music gated by isOpenMusic. Any

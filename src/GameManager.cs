@@ -59,6 +59,7 @@ public class GameManager : MonoSingleton<GameManager>
         //开始计时生成
         CreateLevel.instance.TimerToGenerateLevel(LevelManager.instance.CurrLevel);
         GameData.isStart = true;
+        GameData.isMaxSpeed = false;
         GameData.speedLevel = 0;
 
         GameData.distance = 0;

@@ -339,6 +339,8 @@ public class UIManager : MonoSingleton<UIManager>
     public void OnGameOver()
     {
         SetMaxDistanceText(GameData.maxDistance);
+        // Every way to a game over starts the next run's speed stages afresh.
+        HideMaxSpeedUI(false);
         HideGamePanel(delegate {
             ShowStartPanel();
         });

@@ -10,7 +10,7 @@ public class MenuTests
     [Fact]
     public void PauseStopsContinueClimbsAgainAndBackEndsTheRunKeepingTheDistance()
     {
-        Host host = new Host("ControlType 1");
+        HostProcess host = new HostProcess("ControlType 1");
         string[] shows = host.Play("wait 1", Start, "wait 5", "click GamePanel/PauseBtn", "wait 0.5", "show",
             "click PausePanel/continue", "wait 1", "show", "wait 5", "show",
             "click GamePanel/PauseBtn", "wait 0.5", "click PausePanel/back", "wait 1.5", "show",
@@ -20,13 +20,13 @@ public class MenuTests
         Assert.Contains("isPause True", shows[1]);
         Assert.StartsWith("GamePanel\n", shows[2]);
         Assert.Contains("isPause False", shows[2]);
-        Assert.InRange(Host.Number(shows[2], "speed"), 45f, 60f);
+        Assert.InRange(HostProcess.Number(shows[2], "speed"), 45f, 60f);
         Assert.Contains("speed 90.0,", shows[3]);
         Assert.Contains("isMaxSpeed True", shows[3]);
         Assert.StartsWith("StartPanel\n", shows[4]);
         Assert.Contains("isStart False", shows[4]);
         Assert.Contains("obstacles: 0\n", shows[4]);
-        Assert.True(Host.Number(shows[4], "NewDistanceText") > 0);
+        Assert.True(HostProcess.Number(shows[4], "NewDistanceText") > 0);
         // The next run starts its speed stages afresh.
         Assert.Contains("badges 1, multiplier off", shows[5]);
         Assert.Contains("isMaxSpeed False", shows[5]);
@@ -36,7 +36,7 @@ public class MenuTests
     public void PauseWhileNoRunIsGoingDoesNothing()
     {
         // Between the gate and the next run the game panel stays up with no run going.
-        string shown = new Host("ControlType 1").Play("wait 1", Start, "wait 2.6", "gate", "wait 0.5", "click GamePanel/PauseBtn", "wait 0.5", "show")[1];
+        string shown = new HostProcess("ControlType 1").Play("wait 1", Start, "wait 2.6", "gate", "wait 0.5", "click GamePanel/PauseBtn", "wait 0.5", "show")[1];
         Assert.StartsWith("GamePanel\n", shown);
         Assert.Contains("isStart False, isPause False", shown);
     }
@@ -44,13 +44,13 @@ public class MenuTests
     [Fact]
     public void SettingsKeepSensitivityControlAndMusic()
     {
-        Host host = new Host("ControlType 1");
+        HostProcess host = new HostProcess("ControlType 1");
         string[] shows = host.Play("wait 1", "click StartPanel/SetBtn", "wait 1", "slide SetPanel/Slider 2", "click SetPanel/Touch",
             "toggle SetPanel/Music on", "show", "click SetPanel/okBtn", "wait 1", Start, "wait 1", "press GamePanel/LeftBtn", "wait 0.5", "show");
         Assert.StartsWith("SetPanel\n", shows[1]);
         Assert.DoesNotContain("bgm", shows[1]);
         Assert.Contains("control: 2, sensitivity: 2\n", shows[2]);
-        Assert.Equal(100f, Host.Number(shows[2], "roll"), 1);
+        Assert.Equal(100f, HostProcess.Number(shows[2], "roll"), 1);
         Assert.Equal("2", host.Pref("Sensivity"));
         Assert.Equal("2", host.Pref("ControlType"));
 
@@ -62,7 +62,7 @@ public class MenuTests
     [Fact]
     public void LevelSelectLoadsTheChosenLevelsTrackAndTheNextTheme()
     {
-        Host host = new Host("ControlType 1", "maxLevel 40");
+        HostProcess host = new HostProcess("ControlType 1", "maxLevel 40");
         string[] shows = host.Play("wait 1", "click StartPanel/LevelBtn", "wait 1", "slide LevelPanel/LevelSlider 35", "click LevelPanel/okBtn", "wait 2.5", "show");
         Assert.StartsWith("StartPanel\n", shows[1]);
         Assert.Contains("CurrLevel: 关卡:35\n", shows[1]);
@@ -74,7 +74,7 @@ public class MenuTests
     [Fact]
     public void LevelSelectOfTheCurrentLevelGoesStraightBack()
     {
-        string[] shows = new Host("ControlType 1", "maxLevel 40").Play("wait 1", "show", "click StartPanel/LevelBtn", "wait 1", "click LevelPanel/okBtn", "wait 1", "show");
+        string[] shows = new HostProcess("ControlType 1", "maxLevel 40").Play("wait 1", "show", "click StartPanel/LevelBtn", "wait 1", "click LevelPanel/okBtn", "wait 1", "show");
         Assert.StartsWith("StartPanel\n", shows[2]);
         Assert.Contains("speed 10.0,", shows[2]);
         Assert.Equal(shows[1].Substring(shows[1].IndexOf("player: "), 21), shows[2].Substring(shows[2].IndexOf("player: "), 21));
@@ -84,14 +84,14 @@ public class MenuTests
     [Fact]
     public void MoreGamesCallsTheAndroidGameCenter()
     {
-        string printed = new Host("ControlType 1").Play("wait 1", "click StartPanel/moregames")[0];
+        string printed = new HostProcess("ControlType 1").Play("wait 1", "click StartPanel/moregames")[0];
         Assert.Contains("UnityPlayerActivity.do_moregames\n", printed);
     }
 
     [Fact]
     public void SoundEffectsPlayAndEndWithTheirClips()
     {
-        string[] shows = new Host("ControlType 1").Play("wait 1", Start, "show", "wait 0.3", "show", "wait 3", "hit", "show", "wait 1", "show");
+        string[] shows = new HostProcess("ControlType 1").Play("wait 1", Start, "show", "wait 0.3", "show", "wait 3", "hit", "show", "wait 1", "show");
         Assert.Contains("sounds: bgm, click\n", shows[1]);
         Assert.Contains("sounds: bgm\n", shows[2]);
         Assert.Contains("collisionObs", shows[3]);
@@ -101,7 +101,7 @@ public class MenuTests
     [Fact]
     public void SoundOffSilencesEffectsAndIsSaved()
     {
-        Host host = new Host("ControlType 1");
+        HostProcess host = new HostProcess("ControlType 1");
         string shown = host.Play("wait 1", "click StartPanel/SetBtn", "wait 1", "toggle SetPanel/Sound off", "click SetPanel/okBtn", "show")[1];
         Assert.Contains("sounds: bgm\n", shown);
         Assert.Equal("0", host.Pref("isOpenSound"));

@@ -10,14 +10,14 @@ using Xunit;
 /// <summary>
 /// Runs the host as a user would: a child process in its own working folder, fed commands.
 /// </summary>
-public class Host
+public class HostProcess
 {
     public readonly string folder = Directory.CreateTempSubdirectory("game").FullName;
 
     /// <summary>
     /// A folder whose saved preferences are these "key value" pairs.
     /// </summary>
-    public Host(params string[] prefs)
+    public HostProcess(params string[] prefs)
     {
         Save(prefs);
     }

@@ -278,6 +278,9 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>
+        /// Positions are not inherited here, so worldPositionStays changes nothing.
+        /// </summary>
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {
             if (this.parent != null)

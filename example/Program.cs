@@ -125,14 +125,13 @@ namespace Host
         private static void Hit()
         {
             SplineController player = Scene.player.GetComponent<SplineController>();
-            SplineController next = Obstacles().Where(o => o.RelativePosition >= player.RelativePosition)
+            SplineController next = Obstacles(player).Where(o => o.RelativePosition >= player.RelativePosition)
                 .OrderBy(o => o.RelativePosition).FirstOrDefault() ?? throw new CommandException("no obstacle ahead");
             Scene.player.SendMessage("OnTriggerEnter", next.transform.Find("Root").GetComponent<Collider>());
         }
 
-        private static SplineController[] Obstacles()
+        private static SplineController[] Obstacles(SplineController player)
         {
-            SplineController player = Scene.player.GetComponent<SplineController>();
             return UnityEngine.Object.FindObjectsOfType<Obstacle>().Select(o => o.GetComponent<SplineController>())
                 .Where(o => o.Spline == player.Spline).ToArray();
         }
@@ -154,7 +153,7 @@ namespace Host
                 Scene.ui.Find("MaxSpeed").GetComponentsInChildren<Image>().Count(i => i.color.a > 0.5f),
                 Scene.ui.Find("NewDistanceText/multiple").GetComponent<Text>().color.a > 0.5f ? "on" : "off"));
             Console.WriteLine("isStart " + GameData.isStart + ", isPause " + GameData.isPause + ", isInvincible " + GameData.isInvincible + ", isMaxSpeed " + GameData.isMaxSpeed);
-            Console.WriteLine("obstacles: " + Obstacles().Length);
+            Console.WriteLine("obstacles: " + Obstacles(player).Length);
             Console.WriteLine("gate: " + (gate != null && gate.enabled ? "on" : "off"));
             Console.WriteLine("skybox: " + Camera.main.GetComponent<Skybox>().material.name + ", road: " + player.Spline.GetComponent<MeshRenderer>().material.name);
             Console.WriteLine("sounds: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name)));

@@ -42,6 +42,7 @@ public class CreateLevel : MonoSingleton<CreateLevel>
     MeshRenderer doorMeshRenderer;
     BoxCollider doorBoxCollider;
     TimerObject CreateTimer;
+    TimerObject doorTimerObject;
 
     #region init ObjectPool
     Dictionary<int, ObjectPool> ObstaclePool = new Dictionary<int, ObjectPool>();
@@ -156,7 +157,6 @@ public class CreateLevel : MonoSingleton<CreateLevel>
         // Places the player at the start and shows the gate after a 2 second timer instead of at
         // once.
         PlayerController.instance.SetPosValue(0);
-        TimerObject doorTimerObject = null;
         doorTimerObject = TimerSystem.Start((obj) =>
         {
             ShowDoor();
@@ -417,9 +417,11 @@ public class CreateLevel : MonoSingleton<CreateLevel>
         }
         obstacles.Clear();
         doorBoxCollider.enabled = false;
-        // Stops the timed placement so obstacles from the previous run are not added after
-        // clearing.
-        CreateTimer.Stop();
+        // Stops the timed placement and the pending gate so neither comes back after clearing.
+        if (CreateTimer != null)
+            CreateTimer.Stop();
+        if (doorTimerObject != null)
+            doorTimerObject.Stop();
     }
     #endregion
 

@@ -5,7 +5,7 @@ public static class GameData
     #region 存储的数据
     public static float distance;
     public static float sensivity;
-    public static int controlType;//操作方式 0：触碰键 1：重力感应
+    public static int controlType;//操作方式 0：未选择 1：重力感应 2：触碰键
     #endregion
 
     public static bool isStart = false;

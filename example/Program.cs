@@ -79,8 +79,7 @@ namespace Host
                     Hit();
                     break;
                 case "gate":
-                    GameObject door = GameObject.FindGameObjectWithTag("Over");
-                    BoxCollider gate = door?.GetComponent<BoxCollider>();
+                    BoxCollider gate = Gate();
                     if (gate == null || !gate.enabled)
                     {
                         throw new CommandException("no gate on the track");
@@ -136,11 +135,16 @@ namespace Host
                 .Where(o => o.Spline == player.Spline).ToArray();
         }
 
+        private static BoxCollider Gate()
+        {
+            return GameObject.FindGameObjectWithTag("Over")?.GetComponent<BoxCollider>();
+        }
+
         private static void Show()
         {
             SplineController player = Scene.player.GetComponent<SplineController>();
             Transform track = player.Spline.transform.parent;
-            BoxCollider gate = GameObject.FindGameObjectWithTag("Over")?.GetComponent<BoxCollider>();
+            BoxCollider gate = Gate();
             Console.WriteLine("panels: " + string.Join(", ", Scene.Panels.Where(p => Scene.ui.Find(p).gameObject.activeSelf)));
             foreach (string text in new[] { "CurrLevel", "StartPanel/BestDistanceText", "NewDistanceText" })
             {

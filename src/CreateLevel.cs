@@ -192,7 +192,7 @@ public class CreateLevel : MonoSingleton<CreateLevel>
         // Positions are relative, from 0 to 1; the first obstacle sits 250 units along the track,
         // for example at 0.05 on a 5000 unit track.
         float value = 250 / CurrRoadData.myCurvySpline.Length;
-        int muu = Random.Range(1, 3) == 1 ? 1 : -1;
+        int rotateDirection = Random.Range(1, 3) == 1 ? 1 : -1;
         // Scales the spacing so it stays the same in world units: on a 5000 unit track this factor
         // is 1, and on a 10000 unit track it is 0.5.
         float differenceLength = 5000 / CurrRoadData.myCurvySpline.Length;
@@ -223,7 +223,7 @@ public class CreateLevel : MonoSingleton<CreateLevel>
                 float f = level < 15 ? 15 : level > 50 ? 50 : level;
                 // Each special obstacle turns a further 15 to 50 degrees from the last, following
                 // the level, in the current direction.
-                CreateObstacle(specialPoolID, value, angleValue += f * muu);
+                CreateObstacle(specialPoolID, value, angleValue += f * rotateDirection);
                 value += 0.005f * differenceLength;
 
                 //障碍物 随机部分 角度左右变化次数  
@@ -231,7 +231,7 @@ public class CreateLevel : MonoSingleton<CreateLevel>
                 && !LeftRightRotate[LeftRightRotateIndex - 1])
                 {
                     // Reverses the turn direction at evenly spaced points within the special run.
-                    muu = muu * -1;
+                    rotateDirection = rotateDirection * -1;
                     LeftRightRotateIndex++;
                 }
             }
@@ -284,7 +284,7 @@ public class CreateLevel : MonoSingleton<CreateLevel>
         //生成 障碍物
         float angleValue = 0;
         float value = 250 / CurrRoadData.myCurvySpline.Length;
-        int muu = Random.Range(1, 3) == 1 ? 1 : -1;
+        int rotateDirection = Random.Range(1, 3) == 1 ? 1 : -1;
         float differenceLength = 5000 / CurrRoadData.myCurvySpline.Length;
 
         //切换Type 当前随机的障碍物池
@@ -311,14 +311,14 @@ public class CreateLevel : MonoSingleton<CreateLevel>
             if (value > speciallevel && value < speciallevel + partDistance)
             {
                 float f = level < 15 ? 15 : level > 50 ? 50 : level;
-                CreateObstacle(specialPoolID, value, angleValue += f * muu);
+                CreateObstacle(specialPoolID, value, angleValue += f * rotateDirection);
                 value += 0.005f * differenceLength;
 
                 //障碍物 随机部分 角度左右变化次数  
                 if (LeftRightRotateIndex < LeftRightRotateCount && value > speciallevel + (partDistance / LeftRightRotateCount) * LeftRightRotateIndex
                 && !LeftRightRotate[LeftRightRotateIndex - 1])
                 {
-                    muu = muu * -1;
+                    rotateDirection = rotateDirection * -1;
                     LeftRightRotateIndex++;
                 }
             }

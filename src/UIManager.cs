@@ -50,8 +50,8 @@ public class UIManager : MonoSingleton<UIManager>
     //暂停面板
     private GameObject PausePanel;
     private Image ipaused;
-    private Text iback;
-    private Text icontinue;
+    private Text tBack;
+    private Text tContinue;
     //关卡面板
     private GameObject LevelPanel;
     private Image[] allLevelImage;
@@ -141,15 +141,15 @@ public class UIManager : MonoSingleton<UIManager>
         iGravity.GetComponent<Button>().onClick.AddListener(() => { OnSetControlChoseClick(1); });
         iTouch = UIManagerTransform.Find("SetPanel/Touch").GetComponent<Image>();
         iTouch.GetComponent<Button>().onClick.AddListener(() => { OnSetControlChoseClick(2); });
-        Toggle mu = UIManagerTransform.Find("SetPanel/Music").GetComponent<Toggle>();
+        Toggle musicToggle = UIManagerTransform.Find("SetPanel/Music").GetComponent<Toggle>();
         // The music preference stores 1 for playing, and the default is 1. The toggle shows the
         // opposite: isOn means muted. OnMusicChange relies on that same inversion.
-        mu.isOn = PlayerPrefs.GetInt("isOpenMusic", 1) == 1 ? false : true;
-        mu.onValueChanged.AddListener(OnMusicChange);
-        Toggle so = UIManagerTransform.Find("SetPanel/Sound").GetComponent<Toggle>();
+        musicToggle.isOn = PlayerPrefs.GetInt("isOpenMusic", 1) == 1 ? false : true;
+        musicToggle.onValueChanged.AddListener(OnMusicChange);
+        Toggle soundToggle = UIManagerTransform.Find("SetPanel/Sound").GetComponent<Toggle>();
         // The sound toggle is not inverted: isOn means sound effects on, saved as 1.
-        so.isOn = PlayerPrefs.GetInt("isOpenSound", 1) == 1 ? true : false;
-        so.onValueChanged.AddListener(OnSoundChange);
+        soundToggle.isOn = PlayerPrefs.GetInt("isOpenSound", 1) == 1 ? true : false;
+        soundToggle.onValueChanged.AddListener(OnSoundChange);
         UIManagerTransform.Find("SetPanel/okBtn").GetComponent<Button>().onClick.AddListener(OnSetOKClick);
 
         FirstUsePanel = UIManagerTransform.Find("FirstUsePanel").gameObject;
@@ -158,20 +158,19 @@ public class UIManager : MonoSingleton<UIManager>
 
         PausePanel = UIManagerTransform.Find("PausePanel").gameObject;
         ipaused = UIManagerTransform.Find("PausePanel/paused").GetComponent<Image>();
-        iback = UIManagerTransform.Find("PausePanel/back").GetComponent<Text>();
+        tBack = UIManagerTransform.Find("PausePanel/back").GetComponent<Text>();
         UIManagerTransform.Find("PausePanel/back").GetComponent<Button>().onClick.AddListener(OnBackClick);
-        icontinue = UIManagerTransform.Find("PausePanel/continue").GetComponent<Text>();
+        tContinue = UIManagerTransform.Find("PausePanel/continue").GetComponent<Text>();
         UIManagerTransform.Find("PausePanel/continue").GetComponent<Button>().onClick.AddListener(OnContinueClick);
 
         //广告
         AdsPanel = UIManagerTransform.Find("AdsPanel").gameObject;
         ads = UIManagerTransform.Find("AdsPanel/ads").GetComponent<Image>();
-        Button br = UIManagerTransform.Find("AdsPanel/ads").GetComponent<Button>();
         backText = UIManagerTransform.Find("AdsPanel/backBtn").GetComponent<Text>();
-        Button bb = UIManagerTransform.Find("AdsPanel/backBtn").GetComponent<Button>();
+        Button backButton = UIManagerTransform.Find("AdsPanel/backBtn").GetComponent<Button>();
         // Leaving the ad offer first hides it, then shows the game panel again and hands the
         // failure to the player.
-        bb.onClick.AddListener(() => { HideAdsPanel(delegate
+        backButton.onClick.AddListener(() => { HideAdsPanel(delegate
         {
             ShowGamePanel();
             PlayerController.instance.FailDealWith();
@@ -683,10 +682,10 @@ public class UIManager : MonoSingleton<UIManager>
         // The pause panel animates at half speed, 0.25 s.
         var tweener = ipaused.DOFade(1, uiShowTime*0.5f).SetAutoKill();
         ipaused.rectTransform.DOAnchorPosY(100, uiShowTime*0.5f).SetAutoKill();
-        iback.DOFade(1, uiShowTime * 0.5f).SetAutoKill();
-        iback.GetComponent<RectTransform>().DOAnchorPosX(-300, uiShowTime * 0.5f).SetAutoKill();
-        icontinue.DOFade(1, uiShowTime * 0.5f).SetAutoKill();
-        icontinue.GetComponent<RectTransform>().DOAnchorPosX(300, uiShowTime * 0.5f).SetAutoKill();
+        tBack.DOFade(1, uiShowTime * 0.5f).SetAutoKill();
+        tBack.GetComponent<RectTransform>().DOAnchorPosX(-300, uiShowTime * 0.5f).SetAutoKill();
+        tContinue.DOFade(1, uiShowTime * 0.5f).SetAutoKill();
+        tContinue.GetComponent<RectTransform>().DOAnchorPosX(300, uiShowTime * 0.5f).SetAutoKill();
 
         tweener.OnComplete(delegate
         {
@@ -702,10 +701,10 @@ public class UIManager : MonoSingleton<UIManager>
         blackImage.raycastTarget = true;
         var tweener = ipaused.DOFade(0, uiShowTime * 0.5f).SetAutoKill();
         ipaused.rectTransform.DOAnchorPosY(200, uiShowTime * 0.5f).SetAutoKill();
-        iback.DOFade(0, uiShowTime * 0.5f).SetAutoKill();
-        iback.GetComponent<RectTransform>().DOAnchorPosX(-400, uiShowTime * 0.5f).SetAutoKill();
-        icontinue.DOFade(0, uiShowTime * 0.5f).SetAutoKill();
-        icontinue.GetComponent<RectTransform>().DOAnchorPosX(400, uiShowTime * 0.5f).SetAutoKill();
+        tBack.DOFade(0, uiShowTime * 0.5f).SetAutoKill();
+        tBack.GetComponent<RectTransform>().DOAnchorPosX(-400, uiShowTime * 0.5f).SetAutoKill();
+        tContinue.DOFade(0, uiShowTime * 0.5f).SetAutoKill();
+        tContinue.GetComponent<RectTransform>().DOAnchorPosX(400, uiShowTime * 0.5f).SetAutoKill();
 
         tweener.OnComplete(delegate
         {
@@ -891,9 +890,9 @@ public class UIManager : MonoSingleton<UIManager>
         SoundManager.instance.Play(SoundManager.instance.Sound_Click);
         Debug.Log("Config.PLATFORM:Android");
         // Reaches the Android activity through JNI, so this works only on an Android player.
-        AndroidJavaClass test = new AndroidJavaClass("com.invoker.spaceball.nearme.gamecenter.UnityPlayerActivity");
-        AndroidJavaObject myupa = test.GetStatic<AndroidJavaObject>("m_instance");
-        myupa.CallStatic("do_moregames");
+        AndroidJavaClass activityClass = new AndroidJavaClass("com.invoker.spaceball.nearme.gamecenter.UnityPlayerActivity");
+        AndroidJavaObject activity = activityClass.GetStatic<AndroidJavaObject>("m_instance");
+        activity.CallStatic("do_moregames");
 
     }
 }

@@ -52,8 +52,7 @@ public class LevelManager : MonoSingleton<LevelManager>
     #region Cache Comp
     private CurvySpline GetCurrRoad()
     {
-        CurvySpline curvySpline = roadList[CurrLevel].Find("Road").GetComponent<CurvySpline>();
-        return curvySpline;
+        return roadList[CurrLevel].Find("Road").GetComponent<CurvySpline>();
     }
     #endregion
 }

@@ -241,16 +241,13 @@ public class PlayerController : MonoSingleton<PlayerController>
     /// </summary>
     public void SlowSpeedChange(float changeSpeed,float duration = 1,System.Action speedChangeComplete = null)
     {
-        float startSpeed = changeSpeed;
-
         // GameData.speed holds the target at once, not the speed during the tween.
-        GameData.speed = startSpeed;
-        float time = duration;
+        GameData.speed = changeSpeed;
 
         if (speedChangeTweener != null)
             speedChangeTweener.Kill();
 
-        speedChangeTweener = DOTween.To(() => splineController.Speed, value => splineController.Speed = value, startSpeed, time).SetAutoKill();
+        speedChangeTweener = DOTween.To(() => splineController.Speed, value => splineController.Speed = value, changeSpeed, duration).SetAutoKill();
         speedChangeTweener.SetEase(Ease.Linear);
 
         if (speedChangeComplete!=null)

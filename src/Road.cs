@@ -51,7 +51,7 @@ public class Road
         // The prefab must have a child named "Root". Its z rotation sets the object's angle around
         // the track centre.
         Transform rootTransform = gameObject.transform.Find("Root");
-        rootTransform.transform.localEulerAngles = new Vector3(0, 0, angle);
+        rootTransform.localEulerAngles = new Vector3(0, 0, angle);
 
         gameObject.transform.SetParent(MonoSingleton<RoadManager>.instance.transform);
 

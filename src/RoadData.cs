@@ -27,8 +27,7 @@ public class RoadData : Singleton<RoadData>
         for (int j = 0; j < roadObjectCount; j++)
         {
             // The angle is in degrees around the track, drawn once here.
-            RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Two_Obs, j * posValue, Random.Range(0, 360f));
-            roadPrefab[j] = roadObject;
+            roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Two_Obs, j * posValue, Random.Range(0, 360f));
         }
         startRoadPrefabList.Add(roadPrefab);
         //--
@@ -37,8 +36,7 @@ public class RoadData : Singleton<RoadData>
         posValue = 1.0f / roadObjectCount;
         for (int j = 0; j < roadObjectCount; j++)
         {
-            RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Three_Obs, j * posValue, Random.Range(0, 360f));
-            roadPrefab[j] = roadObject;
+            roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Three_Obs, j * posValue, Random.Range(0, 360f));
         }
         startRoadPrefabList.Add(roadPrefab);
         //--
@@ -47,8 +45,7 @@ public class RoadData : Singleton<RoadData>
         posValue = 1.0f / roadObjectCount;
         for (int j = 0; j < roadObjectCount; j++)
         {
-            RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Four_Obs, j * posValue, Random.Range(0, 360f));
-            roadPrefab[j] = roadObject;
+            roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Four_Obs, j * posValue, Random.Range(0, 360f));
         }
         startRoadPrefabList.Add(roadPrefab);
 
@@ -58,8 +55,7 @@ public class RoadData : Singleton<RoadData>
         posValue = 1.0f / roadObjectCount;
         for (int j = 0; j < roadObjectCount; j++)
         {
-            RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Two_Obs, j * posValue, Random.Range(0, 360f));
-            roadPrefab[j] = roadObject;
+            roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Two_Obs, j * posValue, Random.Range(0, 360f));
         }
         roadPrefabList.Add(roadPrefab);
         //--
@@ -69,8 +65,7 @@ public class RoadData : Singleton<RoadData>
         posValue = 1.0f / roadObjectCount;
         for (int j = 0; j < roadObjectCount; j++)
         {
-            RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Three_Obs, j * posValue, Random.Range(0, 360f));
-            roadPrefab[j] = roadObject;
+            roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Three_Obs, j * posValue, Random.Range(0, 360f));
         }
         roadPrefabList.Add(roadPrefab);
 
@@ -81,8 +76,7 @@ public class RoadData : Singleton<RoadData>
         posValue = 1.0f / roadObjectCount;
         for (int j = 0; j < roadObjectCount; j++)
         {
-            RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Four_Obs, j * posValue, Random.Range(0, 360f));
-            roadPrefab[j] = roadObject;
+            roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Four_Obs, j * posValue, Random.Range(0, 360f));
         }
         roadPrefabList.Add(roadPrefab);
 
@@ -95,13 +89,11 @@ public class RoadData : Singleton<RoadData>
             // Speed-ups sit at 3/12, 6/12 and 9/12, i.e. 0.25, 0.5 and 0.75 of the span.
             if (j == 3 || j == 6 || j == 9)
             {
-                RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Speed_Up, j * posValue, Random.Range(0, 360f));
-                roadPrefab[j] = roadObject;
+                roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Speed_Up, j * posValue, Random.Range(0, 360f));
             }
             else
             {
-                RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Four_Obs, j * posValue, Random.Range(0, 360f));
-                roadPrefab[j] = roadObject;
+                roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Four_Obs, j * posValue, Random.Range(0, 360f));
             }
         }
         roadPrefabList.Add(roadPrefab);
@@ -113,13 +105,11 @@ public class RoadData : Singleton<RoadData>
         {
             if (j == 3 || j == 6 || j == 9)
             {
-                RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Speed_Up, j * posValue, Random.Range(0, 360f));
-                roadPrefab[j] = roadObject;
+                roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Speed_Up, j * posValue, Random.Range(0, 360f));
             }
             else
             {
-                RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Three_Obs, j * posValue, Random.Range(0, 360f));
-                roadPrefab[j] = roadObject;
+                roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Three_Obs, j * posValue, Random.Range(0, 360f));
             }
         }
         roadPrefabList.Add(roadPrefab);
@@ -132,13 +122,11 @@ public class RoadData : Singleton<RoadData>
             // Slot 7 sits at 7/12 ≈ 0.583 of the span.
             if (j == 7 || j == 13)
             {
-                RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Speed_Up, j * posValue, Random.Range(0, 360f));
-                roadPrefab[j] = roadObject;
+                roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Speed_Up, j * posValue, Random.Range(0, 360f));
             }
             else
             {
-                RoadObjectStruct roadObject = new RoadObjectStruct(RoadObjectType.Two_Obs, j * posValue, Random.Range(0, 360f));
-                roadPrefab[j] = roadObject;
+                roadPrefab[j] = new RoadObjectStruct(RoadObjectType.Two_Obs, j * posValue, Random.Range(0, 360f));
             }
         }
         roadPrefabList.Add(roadPrefab);

@@ -154,7 +154,7 @@ public class RoadManager : MonoSingleton<RoadManager>
             roadObjects[i] = roadObj.GetComponent<RoadObject>();
             // Init gives the object its pool, so Remove returns it to the right one.
             roadObjects[i].Init(roadData[i], obstaclePool[roadData[i]._type]);
-            allRoadObject.Add(roadObj.GetComponent<RoadObject>());
+            allRoadObject.Add(roadObjects[i]);
         }
     }
     /// <summary>
@@ -261,14 +261,12 @@ public class RoadManager : MonoSingleton<RoadManager>
 
     void OnObstacleEnabled(object obstacle)
     {
-        GameObject temp = obstacle as GameObject;
-        temp.SetActive(true);
+        (obstacle as GameObject).SetActive(true);
     }
 
     void OnObstacleDisabled(object obstacle)
     {
-        GameObject temp = obstacle as GameObject;
-        temp.SetActive(false);
+        (obstacle as GameObject).SetActive(false);
     }
     #endregion
 }

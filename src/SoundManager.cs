@@ -40,8 +40,8 @@ public class SoundManager : MonoSingleton<SoundManager>
         AllAudioClips.Add(levelChange, Resources.Load<AudioClip>("Music/levelChange"));
 
         // Both settings default to 1, so sound and music start on.
-        isOpenSound = PlayerPrefs.GetInt("isOpenSound",1)==1?true:false;
-        isOpenMusic = PlayerPrefs.GetInt("isOpenMusic", 1) == 1 ? true : false;
+        isOpenSound = PlayerPrefs.GetInt("isOpenSound",1)==1;
+        isOpenMusic = PlayerPrefs.GetInt("isOpenMusic", 1) == 1;
         //播放背景音乐
         if (isOpenMusic)
             Play(BGM, 1, 0.5f,true);          
@@ -86,21 +86,18 @@ public class SoundManager : MonoSingleton<SoundManager>
     {
         GameObject go = new GameObject();
         go.transform.SetParent(MonoSingleton<SoundManager>.instance.transform, false);
-        SoundObject soundObject = go.AddComponent<SoundObject>();
-        return soundObject;
+        return go.AddComponent<SoundObject>();
     }
 
     static void OnSoundDestroy(object obj)
     {
-        SoundObject soundObject = obj as SoundObject;
-        soundObject.Stop(true);
+        (obj as SoundObject).Stop(true);
     }
 
     static void OnSoundEnabled(object obj)
     {
-        SoundObject soundObject = obj as SoundObject;
         // A stopped sound comes back to the pool through OnSoundStop.
-        soundObject.onStopEvent += OnSoundStop;
+        (obj as SoundObject).onStopEvent += OnSoundStop;
     }
 
     static void OnSoundDisabled(object obj)

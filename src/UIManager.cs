@@ -144,11 +144,11 @@ public class UIManager : MonoSingleton<UIManager>
         Toggle musicToggle = UIManagerTransform.Find("SetPanel/Music").GetComponent<Toggle>();
         // The music preference stores 1 for playing, and the default is 1. The toggle shows the
         // opposite: isOn means muted. OnMusicChange relies on that same inversion.
-        musicToggle.isOn = PlayerPrefs.GetInt("isOpenMusic", 1) == 1 ? false : true;
+        musicToggle.isOn = PlayerPrefs.GetInt("isOpenMusic", 1) != 1;
         musicToggle.onValueChanged.AddListener(OnMusicChange);
         Toggle soundToggle = UIManagerTransform.Find("SetPanel/Sound").GetComponent<Toggle>();
         // The sound toggle is not inverted: isOn means sound effects on, saved as 1.
-        soundToggle.isOn = PlayerPrefs.GetInt("isOpenSound", 1) == 1 ? true : false;
+        soundToggle.isOn = PlayerPrefs.GetInt("isOpenSound", 1) == 1;
         soundToggle.onValueChanged.AddListener(OnSoundChange);
         UIManagerTransform.Find("SetPanel/okBtn").GetComponent<Button>().onClick.AddListener(OnSetOKClick);
 
@@ -864,7 +864,7 @@ public class UIManager : MonoSingleton<UIManager>
         blackImage.raycastTarget = true;
         // Flashes the overlay to half alpha and back over 0.2 s. Input stays blocked afterwards
         // until a later panel Show completes.
-        var tweener = blackImage.DOFade(0.5f, 0.1f).SetLoops(2, LoopType.Yoyo);
+        blackImage.DOFade(0.5f, 0.1f).SetLoops(2, LoopType.Yoyo);
     }
 
     /// <summary>

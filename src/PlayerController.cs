@@ -44,7 +44,7 @@ public class PlayerController : MonoSingleton<PlayerController>
 
         splineController = GetComponent<SplineController>();
         splineController.InitialPosition = GameData.playerStartPosValue;
-        SetSpeed(10f);
+        SetSpeed(GameData.staySpeed);
     }
 
     public void OnUpdate()

@@ -61,14 +61,14 @@ public class CreateLevel : MonoSingleton<CreateLevel>
     public void InitCreateObstacle()
     {
         //获取等级，用随机的曲线，适配等级
-        Transform LevelManager = GameObject.FindGameObjectWithTag(TagConfig.LevelManager).transform;
-        for (int i = 0; i < LevelManager.childCount; i++)
+        Transform levelManagerTransform = GameObject.FindGameObjectWithTag(TagConfig.LevelManager).transform;
+        for (int i = 0; i < levelManagerTransform.childCount; i++)
         {
             List<RoadData> roadDatas = new List<RoadData>();
-            for (int j = 0; j < LevelManager.GetChild(i).childCount; j++)
+            for (int j = 0; j < levelManagerTransform.GetChild(i).childCount; j++)
             {
-                CurvySpline curvySpline = LevelManager.GetChild(i).GetChild(j).GetComponentInChildren<CurvySpline>();
-                BuildVolumeMesh buildVolumeMesh = LevelManager.GetChild(i).GetChild(j).GetComponentInChildren<BuildVolumeMesh>();
+                CurvySpline curvySpline = levelManagerTransform.GetChild(i).GetChild(j).GetComponentInChildren<CurvySpline>();
+                BuildVolumeMesh buildVolumeMesh = levelManagerTransform.GetChild(i).GetChild(j).GetComponentInChildren<BuildVolumeMesh>();
                 curvySpline.gameObject.SetActive(false);
                 RoadData roadData = new RoadData(curvySpline, buildVolumeMesh);
                 roadDatas.Add(roadData);
